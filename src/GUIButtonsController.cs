@@ -54,6 +54,30 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
 
     public bool inGame = true;
 
+    void Start()
+    {
+        GameManager gameManager = SingletonBehaviour<GameManager>.Instance;
+        winSound = GetComponent<AudioSource>();
+        if (inGame)
+        {
+            inGameLevelLabel.text = "LEVEL " + gameManager.currentLevel;
+            Invoke("DelayedLevelLabelRemove", 2);
+        }
+        else if (levelMenu)
+        {
+            // Back from a level to its selection, opened as SelectCar opens it.
+            levelMenu = false;
+            panelLevels.SetActive(true);
+            PrepareLevelSelection();
+            preMainMenu.SetActive(false);
+            backMenu = panelLevels;
+        }
+        sfxCheckBox.enabled = sfxCheckBoxPause.enabled = gameManager.muteFX;
+        musicCheckBox.enabled = musicCheckBoxPause.enabled = gameManager.muteMusic;
+        wheelCheckBox.enabled = wheelCheckBoxPause.enabled = gameManager.buttonSteering;
+        buttonCheckBox.enabled = buttonCheckBoxPause.enabled = !gameManager.buttonSteering;
+    }
+
     public void UpdateProgressBar(float level, float currentSpeed, bool engineOn)
     {
         progressBar.SetActive(true);
