@@ -121,6 +121,7 @@ static class Program
 		Console.WriteLine ("boat: {0} at {1} heading {2:0} speed {3:0.00}{4}", boat.name, v (boat.transform.position), boat.transform.eulerAngles.y, boat.currentSpeed, boat.audio.mute ? " muted" : "");
 		Console.WriteLine ("camera: at {0} heading {1:0}", v (Camera.main.transform.position), Camera.main.transform.eulerAngles.y);
 		Console.WriteLine ("see-through: " + join (built.Select (g => g.GetComponent<Renderer> ()).Where (r => r != null && r.material.shader.name != "Diffuse").Select (r => r.name)));
+		Console.WriteLine ("checkpoint: {0}, buoy at {1:0.00}", GameObject.Find ("Checkpoint") ? "shown" : "hidden", GameObject.Find ("Buoy").transform.position.y);
 		Mesh mesh = GameObject.Find ("Bar").GetComponent<MeshFilter> ().mesh;
 		Console.WriteLine ("bar mesh: vertices y {0}, uv y {1}", join (mesh.vertices.Select (p => (object)p.y)), join (mesh.uv.Select (p => (object)p.y)));
 	}
@@ -225,15 +226,16 @@ static class Program
 		checkpoint.tag = "checkpoint";
 		checkpoint.GetComponent<BoxCollider> ().isTrigger = true;
 		Solid ("Obstacle", 10, 12, 0, 20, 6, 4, 6);
-		Solid ("Bridge", LayerMask.NameToLayer ("otoczenie"), 0, 6, 15, 20, 1, 4);
+		Solid ("Bridge", LayerMask.NameToLayer ("otoczenie"), 0, 4, 15, 20, 1, 4);
 		GameObject buoy = Solid ("Buoy", 0, -8, 0, 15, 1, 2, 1);
 		C<Bobbing> (buoy);
 		MeshFilter bar = C<MeshController> (N ("Bar", null, 0, -1, 30)).GetComponent<MeshFilter> ();
 		bar.mesh.vertices = new[] { new Vector3 (0, 0, 0), new Vector3 (1, 1, 0), new Vector3 (1, 0, 0), new Vector3 (0, 1, 0) };
 		bar.mesh.uv = new[] { new Vector2 (0, 0), new Vector2 (1, 1), new Vector2 (1, 0), new Vector2 (0, 1) };
 
-		// The HUD faces the camera as the scene holds it; its elements sit at points of the screen.
-		GameObject hud = N ("HUD");
+		// The HUD faces the camera as the scene holds it; its elements sit at points of the screen, where the
+		// editor (ExecuteInEditMode) placed them, so that those hidden at the start are placed too.
+		GameObject hud = N ("HUD", null, 0, 5.5f, -9);
 		hud.transform.localRotation = Quaternion.Euler (0, 180, 0);
 		C<GUIPositionController> (hud);
 		Func<string, Part, float, float, GameObject> element = (name, part, x, y) => {
@@ -242,6 +244,7 @@ static class Program
 			e.AlignPosition = part;
 			e.ScreenPositionOffset = new Vector3 (x, y, 0);
 			e.ZdistanceOffset = 0.5f;
+			e.UpdateElement ();
 			return e.gameObject;
 		};
 		TouchSteering steering = C<TouchSteering> (N ("TouchSteering"));

@@ -11,13 +11,14 @@ namespace UnityEngine
 		public static Vector3 gravity = new Vector3 (0, -9.81f, 0);
 		static HashSet<Tuple<Rigidbody, Collider>> touching = new HashSet<Tuple<Rigidbody, Collider>> ();
 
+		// The nearest collider hit from outside within the distance.
 		public static bool Raycast (Ray ray, out RaycastHit hit, float distance)
 		{
 			hit = new RaycastHit ();
 			float best = distance, d;
 			foreach (BoxCollider c in Object.FindObjectsOfType<BoxCollider> ()) {
 				Vector3 o = c.transform.InverseTransformPoint (ray.origin);
-				if (new Bounds (c.center, c.size).IntersectRay (new Ray (o, c.transform.InverseTransformPoint (ray.origin + ray.direction) - o), out d) && d <= best) {
+				if (new Bounds (c.center, c.size).IntersectRay (new Ray (o, c.transform.InverseTransformPoint (ray.origin + ray.direction) - o), out d) && d > 0 && d <= best) {
 					best = d;
 					hit.collider = c;
 				}
