@@ -209,4 +209,128 @@ public class JobTests
 		Assert.Equal ("progress: 1.00", Line (o, "progress"));
 		Assert.Equal (1, Regex.Matches (o, "audio: GUI").Count);
 	}
+
+	[Fact]
+	public void TimerCountsAndDropsStarsAtOneTwoAndThreeMinutes ()
+	{
+		string o = Run (Level1 + "wait 59; show; wait 2; show; wait 60; show; wait 60; show");
+		Assert.Contains ("TimerLabel=00:59", Line (o, "labels", 0));
+		Assert.Contains ("Star1=1 Star2=1 Star3=1", Line (o, "sprites", 0));
+		Assert.Contains ("TimerLabel=01:01", Line (o, "labels", 1));
+		Assert.Contains ("Star1=1 Star2=1 Star3=0", Line (o, "sprites", 1));
+		Assert.Contains ("Star1=1 Star2=0 Star3=0", Line (o, "sprites", 2));
+		Assert.Contains ("Star1=0 Star2=0 Star3=0", Line (o, "sprites", 3));
+	}
+
+	[Fact]
+	public void WinSavesProgressAndShowsSummary ()
+	{
+		string o = Run (Level1 + Park);
+		Assert.Contains ("audio: GUI", o);
+		Assert.Contains ("won=1 scores=0,3 times=0,15.88", Line (o, "game"));
+		Assert.EndsWith ("levelComplete=LEVEL 1 COMPLETE bestTime=00:15 SEC summaryTime=00:15 SEC", Line (o, "labels"));
+		Assert.Contains ("SummaryStar1=1 SummaryStar2=1 SummaryStar3=1", o);
+	}
+
+	[Fact]
+	public void RetryAfterWinLoadsNextLevelAndReallyRetryReloads ()
+	{
+		string o = Run (Level1 + Park + "click Retry; wait 2.5; show; click Pause; click ReallyRetry; wait 0.1; show");
+		Assert.StartsWith ("scene 2 level2, timeScale 1", Line (o, "scene", 2));
+		Assert.Contains ("level=2", Line (o, "game", 2));
+		Assert.StartsWith ("scene 2 level2, timeScale 1", Line (o, "scene", 3));
+		Assert.Equal ("panels: panelGame", Line (o, "panels"));
+	}
+
+	[Fact]
+	public void WinOnLastLevelKeepsBestAndRetryReplaysIt ()
+	{
+		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click SelectLevel Level10; wait 2.5; " + Park + "click Retry; wait 2.5; show",
+			"LastLevel=10\nLevelScores=0,3,3,3,3,3,3,3,3,3,2\nLevelTimes=0,9,9,9,9,9,9,9,9,9,5\n");
+		Assert.Contains ("won=10 scores=0,3,3,3,3,3,3,3,3,3,3 times=0,9,9,9,9,9,9,9,9,9,5", Line (o, "game", 1));
+		Assert.StartsWith ("scene 10 level10", Line (o, "scene"));
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndHidesControlsUntilResume ()
+	{
+		string o = Run (Level1 + "click Pause; show; click Resume; show");
+		Assert.StartsWith ("scene 1 level1, timeScale 0", Line (o, "scene", 0));
+		Assert.Equal ("panels: panelPause", Line (o, "panels", 0));
+		Assert.Equal ("controls: ", Line (o, "controls", 0));
+		Assert.StartsWith ("scene 1 level1, timeScale 1", Line (o, "scene", 1));
+		Assert.Equal ("panels: panelGame", Line (o, "panels", 1));
+		Assert.Equal ("controls: Wheel MotorElement", Line (o, "controls", 1));
+	}
+
+	[Fact]
+	public void OptionsGoBackAndSoundTogglesCarryIntoLevel ()
+	{
+		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click Options; show; click MusicToggle; click OptionsBack; show; "
+			+ "click SelectLevel Level1; wait 2.5; click Pause; click Options; click EngineToggle; show; click OptionsBack; show");
+		Assert.Equal ("panels: panelOptions", Line (o, "panels", 0));
+		Assert.Equal ("panels: panelLevels", Line (o, "panels", 1));
+		Assert.Contains ("audio: music (muted)", o);
+		Assert.Contains ("muteMusic=True muteFX=True", Line (o, "game", 2));
+		Assert.Contains ("sfxCheckBox=1 musicCheckBox=1 wheelCheckBox=0 buttonCheckBox=1 sfxCheckBoxPause=1 musicCheckBoxPause=1 ", Line (o, "sprites", 2));
+		Assert.EndsWith (" muted", Line (o, "boat", 0));
+		Assert.StartsWith ("panels: panelGame", Line (o, "panels", 3));
+	}
+
+	[Fact]
+	public void SteeringSwitchesInLevel ()
+	{
+		string o = Run (Level1 + "click ButtonsSteering; " + Wheel + "show; click WheelSteering; " + Wheel + "show");
+		Assert.Contains ("steering=buttons", Line (o, "game", 0));
+		Assert.Contains ("wheelCheckBox=1 buttonCheckBox=0 sfxCheckBoxPause=0 musicCheckBoxPause=0 wheelCheckBoxPause=1 buttonCheckBoxPause=0", Line (o, "sprites", 0));
+		Assert.Contains ("steer=0.00", Line (o, "steering", 0));
+		Assert.Contains ("steering=wheel", Line (o, "game", 1));
+		Assert.Contains ("wheelCheckBox=0 buttonCheckBox=1 ", Line (o, "sprites", 1));
+		Assert.InRange (Number (Line (o, "steering", 1), "steer"), 0.3f, 1);
+	}
+
+	[Fact]
+	public void BackToMenuAndToLevelSelection ()
+	{
+		string o = Run (Level1 + "click LoadMainMenuLevels; wait 2.5; show; click SelectLevel Level1; wait 2.5; click LoadMainMenu; wait 2.5; show",
+			"LastLevel=1\nLevelScores=0,2\n");
+		Assert.StartsWith ("scene 0 menu", Line (o, "scene", 0));
+		Assert.Equal ("panels: panelLevels", Line (o, "panels", 0));
+		Assert.Equal ("locked: 3 4 5 6 7 8 9 10", Line (o, "locked", 0));
+		Assert.Contains ("L1Star1=1 L1Star2=1 L1Star3=0 L2Star1=0", Line (o, "sprites", 0));
+		Assert.StartsWith ("scene 0 menu", Line (o, "scene", 1));
+		Assert.Equal ("panels: preMainMenu", Line (o, "panels", 1));
+	}
+
+	[Fact]
+	public void FreeGamesAskThePlayHavenStandIn ()
+	{
+		string o = Run ("click ShowFreeGames; click ShowFreeGamesBanner");
+		Assert.Contains ("PlayHaven content for PHFreeGames:", o);
+		Assert.Contains ("PlayHaven content for PHFreeGamesBanner:", o);
+	}
+
+	[Fact]
+	public void ProgressIsReadBackAfterRestart ()
+	{
+		string dir = Directory.CreateTempSubdirectory ().FullName;
+		Run (Level1 + Park, null, dir);
+		Assert.Contains ("won=1 scores=0,3 times=0,15", Line (Run ("show", null, dir), "game"));
+	}
+
+	[Fact]
+	public void BuoyBobsAboutItsStartingHeight ()
+	{
+		string o = Run (Level1 + "show; wait 1.2; show");
+		float first = Number (Line (o, "checkpoint", 0), "buoy at"), second = Number (Line (o, "checkpoint", 1), "buoy at");
+		Assert.NotEqual (first, second);
+		Assert.InRange (first, -0.1f, 0.1f);
+		Assert.InRange (second, -0.1f, 0.1f);
+	}
+
+	[Fact]
+	public void BarMeshStartsStretchedToRatioOne ()
+	{
+		Assert.Equal ("bar mesh: vertices y 0 2 1 1, uv y 0 2 1 1", Line (Run (Level1 + "show"), "bar mesh"));
+	}
 }
