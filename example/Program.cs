@@ -158,6 +158,7 @@ static class Program
 		return g;
 	}
 
+	// The scene's GUI with its panels (the first one shown) and both checkbox sets, and the scene's music.
 	static GUIButtonsController Gui (bool inGame, params string[] panels)
 	{
 		GameObject gui = N ("GUI");
