@@ -9,7 +9,8 @@ using Xunit;
 // Each test runs the example as a player would, in a fresh folder, and reads what its show command prints.
 public class JobTests
 {
-	const string Level1 = "click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click SelectLevel Level1; wait 2.5; ";
+	const string Levels = "click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; ";
+	const string Level1 = Levels + "click SelectLevel Level1; wait 2.5; ";
 	const string Throttle = "touch 1 Began 0.9 0.33; touch 1 Ended 0.9 0.33; ";
 	const string Brake = "touch 2 Began 0.75 0.15; touch 2 Ended 0.75 0.15; ";
 	const string Park = Throttle + "wait 4; " + Brake + "wait 10; show; wait 10; show; ";
@@ -80,7 +81,7 @@ public class JobTests
 	[Fact]
 	public void RideButtonsChooseBoatsAndLevelsShowLocksAndStars ()
 	{
-		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; show; click BackFromLevelSelection; show; "
+		string o = Run (Levels + "show; click BackFromLevelSelection; show; "
 			+ "click SelectCar Ride2; show; click BackFromLevelSelection; click SelectCar Ride3; show", "LastLevel=1\nLevelScores=0,2\n");
 		Assert.Contains ("car=2", Line (o, "game", 0));
 		Assert.Contains ("car=0", Line (o, "game", 2));
@@ -94,7 +95,7 @@ public class JobTests
 	[Fact]
 	public void LockedLevelIsIgnoredAndChosenOneLoadsThroughLoading ()
 	{
-		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click SelectLevel Level2; show; "
+		string o = Run (Levels + "click SelectLevel Level2; show; "
 			+ "click SelectLevel Level1; show; wait 1.9; show; wait 0.2; show");
 		Assert.StartsWith ("scene 0 menu", Line (o, "scene", 0));
 		Assert.StartsWith ("scene 11 loading", Line (o, "scene", 1));
@@ -245,7 +246,7 @@ public class JobTests
 	[Fact]
 	public void WinOnLastLevelKeepsBestAndRetryReplaysIt ()
 	{
-		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click SelectLevel Level10; wait 2.5; " + Park + "click Retry; wait 2.5; show",
+		string o = Run (Levels + "click SelectLevel Level10; wait 2.5; " + Park + "click Retry; wait 2.5; show",
 			"LastLevel=10\nLevelScores=0,3,3,3,3,3,3,3,3,3,2\nLevelTimes=0,9,9,9,9,9,9,9,9,9,5\n");
 		Assert.Contains ("won=10 scores=0,3,3,3,3,3,3,3,3,3,3 times=0,9,9,9,9,9,9,9,9,9,5", Line (o, "game", 1));
 		Assert.StartsWith ("scene 10 level10", Line (o, "scene"));
@@ -266,7 +267,7 @@ public class JobTests
 	[Fact]
 	public void OptionsGoBackAndSoundTogglesCarryIntoLevel ()
 	{
-		string o = Run ("click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; click Options; show; click MusicToggle; click OptionsBack; show; "
+		string o = Run (Levels + "click Options; show; click MusicToggle; click OptionsBack; show; "
 			+ "click SelectLevel Level1; wait 2.5; click Pause; click Options; click EngineToggle; show; click OptionsBack; show");
 		Assert.Equal ("panels: panelOptions", Line (o, "panels", 0));
 		Assert.Equal ("panels: panelLevels", Line (o, "panels", 1));
