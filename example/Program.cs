@@ -121,7 +121,8 @@ static class Program
 		Console.WriteLine ("boat: {0} at {1} heading {2:0} speed {3:0.00}{4}", boat.name, v (boat.transform.position), boat.transform.eulerAngles.y, boat.currentSpeed, boat.audio.mute ? " muted" : "");
 		Console.WriteLine ("camera: at {0} heading {1:0}", v (Camera.main.transform.position), Camera.main.transform.eulerAngles.y);
 		Console.WriteLine ("see-through: " + join (built.Select (g => g.GetComponent<Renderer> ()).Where (r => r != null && r.material.shader.name != "Diffuse").Select (r => r.name)));
-		Console.WriteLine ("checkpoint: {0}, buoy at {1:0.00}", GameObject.Find ("Checkpoint") ? "shown" : "hidden", GameObject.Find ("Buoy").transform.position.y);
+		Console.WriteLine ("checkpoint: {0}, buoy at {1:0.00}, parking marker in view at {2}", GameObject.Find ("Checkpoint") ? "shown" : "hidden",
+			GameObject.Find ("Buoy").transform.position.y, v (Camera.main.transform.InverseTransformPoint (GameObject.Find ("ParkingMarker").transform.position)));
 		Mesh mesh = GameObject.Find ("Bar").GetComponent<MeshFilter> ().mesh;
 		Console.WriteLine ("bar mesh: vertices y {0}, uv y {1}", join (mesh.vertices.Select (p => (object)p.y)), join (mesh.uv.Select (p => (object)p.y)));
 	}
@@ -213,6 +214,7 @@ static class Program
 		for (int i = 0; i < 3; i++) {
 			GameObject boat = manager.boats [i] = N ("Boat" + (i + 1), prefabs);
 			BoatControl control = C<BoatControl> (boat);
+			C<Rigidbody> (boat);
 			C<AudioSource> (boat);
 			Box (N ("Hull", boat), control.size.x, control.size.y, control.size.z);
 			control.centerOfMass = N ("CenterOfMass", boat).transform;
@@ -227,6 +229,7 @@ static class Program
 		checkpoint.tag = "checkpoint";
 		checkpoint.GetComponent<BoxCollider> ().isTrigger = true;
 		Solid ("Obstacle", 10, 12, 0, 20, 6, 4, 6);
+		Box (N ("Rail", null, 0, 5, 15), 20, 1, 1).layer = LayerMask.NameToLayer ("otoczenie");
 		Solid ("Bridge", LayerMask.NameToLayer ("otoczenie"), 0, 4, 15, 20, 1, 4);
 		GameObject buoy = Solid ("Buoy", 0, -8, 0, 15, 1, 2, 1);
 		C<Bobbing> (buoy);
@@ -262,6 +265,7 @@ static class Program
 		HudElementController marker = C<HudElementController> (N ("BuoyMarker", hud));
 		marker.ParentObject = buoy.transform;
 		marker.IsHeightRelative = true;
+		C<HudElementController> (N ("ParkingMarker", hud)).ParentObject = park.transform;
 
 		GUIButtonsController b = Gui (true, "panelGame", "panelPause", "panelSummary", "panelSummaryFailed", "panelOptions");
 		C<TurnLeft> (N ("CamLeft", b.panelGame));

@@ -29,7 +29,7 @@ public class BoatControl : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		if (rigidbody) {
-			Destroy(rigidbody);
+			DestroyImmediate(rigidbody);
 		}
 		
 		gameObject.AddComponent<Rigidbody>();

@@ -61,9 +61,9 @@ public class CamSmoothFollow : MonoBehaviour
             hit = hits[i];
 
             tmpRenderer = hit.collider.renderer;
-            obstructedObjects.Add(tmpRenderer); // добавляем новый список
             if (tmpRenderer)
             {
+                obstructedObjects.Add(tmpRenderer); // добавляем новый список
                 foreach (Material m in tmpRenderer.materials)
                 {
                     m.shader = Shader.Find("Mobile/Particles/Additive");

@@ -30,6 +30,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 			objCreated = true;
 		} else {
 			DestroyImmediate (gameObject);
+			return;
 		}
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		

@@ -95,9 +95,7 @@ public class HudElementController : MonoBehaviour
 	
 	Vector3 PinToObject()
 	{
-		Vector3 globalBounds = Vector3.zero;
-		// Without a renderer the bounds stay at zero, so the result is only the offset from the
-		// world origin.
+		Vector3 globalBounds = ParentObject.position;
 		if (ParentObject.renderer != null)
 		{
 			Bounds bounds = ParentObject.renderer.bounds;

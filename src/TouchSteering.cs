@@ -150,11 +150,6 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 							motorPosition = 0;					
 						}
 					}
-					if (activeMotorTouch == touch.fingerId) {
-						if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
-							activeMotorTouch = -1;
-						}
-					}
 				}
 			
 				if (buttonSteering) {
@@ -167,6 +162,11 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 						buttonSteerValue += steeringWheelRotationSpeed * Time.deltaTime;
 						buttonSteerValue = Mathf.Clamp (buttonSteerValue, -1, 1);		
 					}
+				}
+			}
+			if (activeMotorTouch == touch.fingerId) {
+				if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
+					activeMotorTouch = -1;
 				}
 			}
 		

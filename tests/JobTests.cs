@@ -110,6 +110,7 @@ public class JobTests
 		string o = Run (Level1 + "show; wait 2; show");
 		Assert.Contains ("boat: Boat3(Clone) at (", Line (o, "boat"));
 		Assert.InRange (Number (Line (o, "camera", 0), "at"), -0.5f, 0.5f);
+		Assert.EndsWith ("parking marker in view at (0.00, -5.50, 40.00)", Line (o, "checkpoint").Replace ("-0.00", "0.00"));
 		Assert.Contains ("inGameLevelLabel=LEVEL 1", Line (o, "labels", 0));
 		Assert.DoesNotContain ("inGameLevelLabel", Line (o, "labels", 1));
 		Assert.Equal ("controls: Wheel MotorElement", Line (o, "controls"));
@@ -120,12 +121,15 @@ public class JobTests
 	public void LeverMapsTouchHeightWithDeadZoneAndBrakeStops ()
 	{
 		string o = Run (Level1 + Throttle + "wait 5; show; touch 1 Began 0.9 0.09; touch 1 Ended 0.9 0.09; wait 8; show; "
-			+ "touch 1 Began 0.9 0.27; touch 1 Ended 0.9 0.27; wait 8; show; touch 1 Began 0.9 0.215; touch 1 Ended 0.9 0.215; show; " + Brake + "wait 3; show");
+			+ "touch 1 Began 0.9 0.27; touch 1 Ended 0.9 0.27; wait 8; show; touch 1 Began 0.9 0.215; touch 1 Ended 0.9 0.215; show; " + Brake + "wait 3; show; "
+			+ "touch 1 Began 0.9 0.33; touch 1 Moved 0.6 0.33; touch 1 Ended 0.6 0.33; touch 2 Began 0.9 0.09; touch 2 Ended 0.9 0.09; show");
 		Assert.Contains ("motor=1.00 steer=0.00 wheel=0 lever=0.077 bar=green", Line (o, "steering", 0));
 		Assert.Contains ("motor=-1.00 steer=0.00 wheel=0 lever=-0.077 bar=red", Line (o, "steering", 1));
 		Assert.Contains ("motor=0.50 steer=0.00 wheel=0 lever=0.038 bar=green", Line (o, "steering", 2));
 		Assert.Contains ("lever=0.000", Line (o, "steering", 3));
 		Assert.Contains ("motor=0.00 steer=0.00 wheel=0 lever=0.000 bar=red", Line (o, "steering", 4));
+		// A finger that slid off the lever before lifting leaves it free for the next one.
+		Assert.Contains ("lever=-0.077", Line (o, "steering", 5));
 	}
 
 	[Fact]
@@ -164,6 +168,7 @@ public class JobTests
 			+ "press CamRight; wait 2; release CamRight; wait 2; show; click FrontCarCamera; show; click CameraAutoRotate; wait 3; show");
 		Assert.Contains ("see-through: Bridge", Line (o, "see-through", 0));
 		Assert.Equal ("see-through: ", Line (o, "see-through", 1));
+		Assert.DoesNotContain ("Exception", o);
 		Assert.InRange (Number (Line (o, "camera", 1), "heading"), 80, 95);
 		Assert.InRange (Number (Line (o, "camera", 2), "heading"), 260, 275);
 		float boatY = float.Parse (Line (o, "boat", 3).Split (',') [1], CultureInfo.InvariantCulture);
