@@ -37,7 +37,7 @@ public class BoatControl : MonoBehaviour {
 		rigidbody.angularDrag = angularDrag;
 		rigidbody.centerOfMass = new Vector3(centerOfMass.localPosition.x, cogY, centerOfMass.localPosition.z);
 		rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
-		audio.mute = SingletonBehaviour<GameManager>.Instance.muteFX;
+		audio.mute = GameManager.Instance.muteFX;
 		audio.loop = true;
 		audio.Play();
 		
@@ -63,8 +63,8 @@ public class BoatControl : MonoBehaviour {
 		}
 		motor = 0;
 		steer = 0;
-		steer = Mathf.Clamp(SingletonBehaviour<TouchSteering>.Instance.steerValue, -1.0f, 1.0f);
-		motor = Mathf.Clamp(SingletonBehaviour<TouchSteering>.Instance.motorValue, -1.0f, 1.0f);
+		steer = Mathf.Clamp(TouchSteering.Instance.steerValue, -1.0f, 1.0f);
+		motor = Mathf.Clamp(TouchSteering.Instance.motorValue, -1.0f, 1.0f);
 		
 	    // water level
 		float waterLevel = waterSurface.collider.bounds.max.y;
@@ -168,7 +168,7 @@ public class BoatControl : MonoBehaviour {
 		// Touching objects on layers 10 or 11 ends the level as a loss.
 		if (collision.gameObject.layer == 10 || collision.gameObject.layer == 11) {
 			crashSound.Play();
-			SingletonBehaviour<GameManager>.Instance.GameOver(false);
+			GameManager.Instance.GameOver(false);
 		}
 	}
 }

@@ -11,7 +11,7 @@ public class BoatManager : SingletonBehaviour<BoatManager> {
 	/// the new boat here in Awake.
 	/// </summary>
 	void Awake () {
-		GameObject go = Instantiate(boats[SingletonBehaviour<GameManager>.Instance.selectedCar], spawnArea.position, spawnArea.rotation) as GameObject;
+		GameObject go = Instantiate(boats[GameManager.Instance.selectedCar], spawnArea.position, spawnArea.rotation) as GameObject;
 		currentBoat = go.GetComponent<BoatControl>();
         Camera.main.GetComponent<CamSmoothFollow>().target = go.transform;
 	}

@@ -123,7 +123,7 @@ public class CamSmoothFollow : MonoBehaviour
 		if (autoRotate) {
 			wantedRotationAngle = target.eulerAngles.y;
 		} else {
-            wantedRotationAngle = SingletonBehaviour<TouchSteering>.Instance.cameraRotation;
+            wantedRotationAngle = TouchSteering.Instance.cameraRotation;
 		}
 		
 		// Despite the name, this holds the camera's current height, which is damped toward

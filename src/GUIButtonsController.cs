@@ -56,7 +56,7 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
 
     void Start()
     {
-        GameManager gameManager = SingletonBehaviour<GameManager>.Instance;
+        GameManager gameManager = GameManager.Instance;
         winSound = GetComponent<AudioSource>();
         if (inGame)
         {
@@ -106,7 +106,7 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
 
     public void FrontCarCamera()
     {
-        SingletonBehaviour<TouchSteering>.Instance.CarFrontCamera();
+        TouchSteering.Instance.CarFrontCamera();
     }
 
 
@@ -120,8 +120,8 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
         panelGame.SetActive(false);
         if (!win) {
             // A best time is shown only for levels already won; otherwise it reads zero.
-            if (SingletonBehaviour<GameManager>.Instance.lastWonLevel >= SingletonBehaviour<GameManager>.Instance.currentLevel) {
-                failBestTime.text = string.Format("{0:00}:{1:00}", (int)SingletonBehaviour<GameManager>.Instance.levelTimes[SingletonBehaviour<GameManager>.Instance.currentLevel] / 60, (int)SingletonBehaviour<GameManager>.Instance.levelTimes[SingletonBehaviour<GameManager>.Instance.currentLevel] % 60) + " SEC";
+            if (GameManager.Instance.lastWonLevel >= GameManager.Instance.currentLevel) {
+                failBestTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.Instance.levelTimes[GameManager.Instance.currentLevel] / 60, (int)GameManager.Instance.levelTimes[GameManager.Instance.currentLevel] % 60) + " SEC";
             } else {
                 failBestTime.text = "00:00 SEC";
             }
@@ -129,8 +129,8 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
             backMenu = panelSummaryFailed;
         } else {
             winSound.Play();
-            levelComplete.text = "LEVEL " + SingletonBehaviour<GameManager>.Instance.currentLevel + " COMPLETE";
-            bestTime.text = string.Format("{0:00}:{1:00}", (int)SingletonBehaviour<GameManager>.Instance.levelTimes[SingletonBehaviour<GameManager>.Instance.currentLevel] / 60, (int)SingletonBehaviour<GameManager>.Instance.levelTimes[SingletonBehaviour<GameManager>.Instance.currentLevel] % 60) + " SEC";
+            levelComplete.text = "LEVEL " + GameManager.Instance.currentLevel + " COMPLETE";
+            bestTime.text = string.Format("{0:00}:{1:00}", (int)GameManager.Instance.levelTimes[GameManager.Instance.currentLevel] / 60, (int)GameManager.Instance.levelTimes[GameManager.Instance.currentLevel] % 60) + " SEC";
             summaryTime.text = string.Format("{0:00}:{1:00}", timer.displayMinutes, timer.displaySeconds) + " SEC";
             // Stars are removed from the top: at 60 seconds or more the third star goes, at 120
             // the second, at 180 the first.
@@ -154,28 +154,28 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
         panelPause.SetActive(true);
         // Options opened from pause go back to the game panel.
         backMenu = panelGame;
-        SingletonBehaviour<GameManager>.Instance.Pause();
+        GameManager.Instance.Pause();
     }
 
     public void Resume()
     {
         panelPause.SetActive(false);
         panelGame.SetActive(true);
-        SingletonBehaviour<GameManager>.Instance.Resume();
+        GameManager.Instance.Resume();
     }
 
     public void Retry()
     {
         // Time scale is reset first because pausing may leave it at zero across the scene load.
         Time.timeScale = 1;
-        if (SingletonBehaviour<GameManager>.Instance.win)
+        if (GameManager.Instance.win)
         {
             // After a win the next level loads, but level 10 is replayed since it is the last.
-            if (SingletonBehaviour<GameManager>.Instance.currentLevel != 10)
+            if (GameManager.Instance.currentLevel != 10)
             {
-                SingletonBehaviour<GameManager>.Instance.currentLevel++;
+                GameManager.Instance.currentLevel++;
             }
-            Loader.levelToLoad = SingletonBehaviour<GameManager>.Instance.currentLevel;
+            Loader.levelToLoad = GameManager.Instance.currentLevel;
             Application.LoadLevel("loading");
         }
         else
@@ -202,17 +202,17 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
             {
                 if (i == 2)
                 {
-                    SingletonBehaviour<GameManager>.Instance.selectedCar = 1;
+                    GameManager.Instance.selectedCar = 1;
                 }
                     
                 if (i == 1)
                 {
-                    SingletonBehaviour<GameManager>.Instance.selectedCar = 0;
+                    GameManager.Instance.selectedCar = 0;
                 }
                     
                 if (i == 0)
                 {
-                    SingletonBehaviour<GameManager>.Instance.selectedCar = 2;
+                    GameManager.Instance.selectedCar = 2;
                 }
                     
                 break;
@@ -232,7 +232,7 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
         foreach (Transform tr in panelLevels.transform.GetChild(0).Find("Levels"))
         {
             // Won levels plus the next one get their lock overlay (child 2) hidden.
-            if (i <= SingletonBehaviour<GameManager>.Instance.lastWonLevel+1)
+            if (i <= GameManager.Instance.lastWonLevel+1)
             {
                 tr.transform.GetChild(2).gameObject.SetActive(false);
 
@@ -248,9 +248,9 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
             // every star of an unwon level is hidden.
             for (int k = 0; k <= tr.childCount - 1; k++)
             {
-                if (j <= SingletonBehaviour<GameManager>.Instance.lastWonLevel)
+                if (j <= GameManager.Instance.lastWonLevel)
                 {
-                    if (k > SingletonBehaviour<GameManager>.Instance.levelScores[j] - 1)
+                    if (k > GameManager.Instance.levelScores[j] - 1)
                     {
                         tr.transform.GetChild(k).GetComponent<UISprite>().enabled = false;
                     }
@@ -291,11 +291,11 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
             }
         }
         level++;
-        if (level > SingletonBehaviour<GameManager>.Instance.lastWonLevel+1)
+        if (level > GameManager.Instance.lastWonLevel+1)
         {
             return;
         }
-        SingletonBehaviour<GameManager>.Instance.currentLevel = level;
+        GameManager.Instance.currentLevel = level;
         Loader.levelToLoad = level;
         Application.LoadLevel("loading");
     }
@@ -308,7 +308,7 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
 
     public void CameraAutoRotate()
     {
-        SingletonBehaviour<TouchSteering>.Instance.TurnAuto();
+        TouchSteering.Instance.TurnAuto();
     }
 
     public void LoadMainMenu()
@@ -344,11 +344,11 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
         wheelCheckBox.enabled = wheelCheckBoxPause.enabled = true;
         buttonCheckBox.enabled = buttonCheckBoxPause.enabled = false;
 
-        SingletonBehaviour<GameManager>.Instance.buttonSteering = true;
+        GameManager.Instance.buttonSteering = true;
         // Scene 0 is the menu and has no steering control to switch.
         if (Application.loadedLevel != 0)
         {
-            SingletonBehaviour<TouchSteering>.Instance.ChangeToButtonSteering();
+            TouchSteering.Instance.ChangeToButtonSteering();
         }
     }
 
@@ -357,11 +357,11 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
         wheelCheckBox.enabled = wheelCheckBoxPause.enabled = false;
         buttonCheckBox.enabled = buttonCheckBoxPause.enabled = true;
 
-        SingletonBehaviour<GameManager>.Instance.buttonSteering = false;
+        GameManager.Instance.buttonSteering = false;
 
         if (Application.loadedLevel != 0)
         {
-            SingletonBehaviour<TouchSteering>.Instance.ChangeToWheelSteering();
+            TouchSteering.Instance.ChangeToWheelSteering();
         }
     }
 
@@ -381,31 +381,31 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
 
     public void MusicToggle()
     {
-        SingletonBehaviour<GameManager>.Instance.MusicToggle();
-        musicCheckBox.enabled = musicCheckBoxPause.enabled = SingletonBehaviour<GameManager>.Instance.muteMusic;
+        GameManager.Instance.MusicToggle();
+        musicCheckBox.enabled = musicCheckBoxPause.enabled = GameManager.Instance.muteMusic;
     }
 
     public void EngineToggle()
     {
 
         // The SFX checkbox sprite is shown while effects are muted.
-        if (!SingletonBehaviour<GameManager>.Instance.muteFX)
+        if (!GameManager.Instance.muteFX)
         {
-            SingletonBehaviour<GameManager>.Instance.muteFX = true;
+            GameManager.Instance.muteFX = true;
             sfxCheckBox.enabled = sfxCheckBoxPause.enabled = true;
             // A boat exists only outside the menu scene 0.
             if (Application.loadedLevel != 0)
             {
-                SingletonBehaviour<BoatManager>.Instance.currentBoat.SoundOff();
+                BoatManager.Instance.currentBoat.SoundOff();
             }
         }
         else
         {
             sfxCheckBox.enabled = sfxCheckBoxPause.enabled = false;
-            SingletonBehaviour<GameManager>.Instance.muteFX = false;
+            GameManager.Instance.muteFX = false;
             if (Application.loadedLevel != 0)
             {
-                SingletonBehaviour<BoatManager>.Instance.currentBoat.SoundOn();
+                BoatManager.Instance.currentBoat.SoundOn();
             }
         }
 
