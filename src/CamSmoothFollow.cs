@@ -25,7 +25,7 @@ public class CamSmoothFollow : MonoBehaviour
     public List<Renderer> obstructedObjects = new List<Renderer>();
     public List<Renderer> lastObstructedObjects = new List<Renderer>();
     private Vector3 p1, p2;
-    private int layerMask;
+    private int obstacleLayer;
 
     // Переключение камера на вид с носа лодки
     public bool frontCarCamera = false;
@@ -34,7 +34,7 @@ public class CamSmoothFollow : MonoBehaviour
     void Start()
     {
         // Использовать ray только с препятствиями с этих объектов.
-        layerMask = LayerMask.NameToLayer("otoczenie");
+        obstacleLayer = LayerMask.NameToLayer("otoczenie");
         // The front view needs a child named "Front" on the target; target must be set before
         // Start.
         boatFront = target.Find("Front"); 
@@ -55,7 +55,7 @@ public class CamSmoothFollow : MonoBehaviour
         p2 = transform.position - transform.up * 0.5f;
         // A capsule of radius 1 running from the camera toward the boat catches anything that
         // hides it.
-        hits = Physics.CapsuleCastAll(p1, p2, capsuleSize, rayDirection, rayDistance, 1 << layerMask);
+        hits = Physics.CapsuleCastAll(p1, p2, capsuleSize, rayDirection, rayDistance, 1 << obstacleLayer);
         for (int i = 0; i < hits.Length; i++)
         {
             hit = hits[i];
@@ -117,7 +117,7 @@ public class CamSmoothFollow : MonoBehaviour
 			return;
 		}
 		
-		float wantedRotationY   = transform.eulerAngles.y;
+		float currentRotationAngle = transform.eulerAngles.y;
 		float wantedHeight      = target.position.y + height;
 		
 		if (autoRotate) {
@@ -126,22 +126,20 @@ public class CamSmoothFollow : MonoBehaviour
             wantedRotationAngle = TouchSteering.Instance.cameraRotation;
 		}
 		
-		// Despite the name, this holds the camera's current height, which is damped toward
-		// wantedHeight.
-		float currentRotationY  = transform.position.y;
+		float currentHeight = transform.position.y;
 		
 		// Damping moves a part of the gap each frame, proportional to deltaTime, so the camera
 		// trails the target.
-		wantedRotationY = Mathf.LerpAngle(wantedRotationY, wantedRotationAngle, rotationDamping * Time.deltaTime);
-		currentRotationY = Mathf.Lerp(currentRotationY, wantedHeight, heightDamping * Time.deltaTime);
+		currentRotationAngle = Mathf.LerpAngle(currentRotationAngle, wantedRotationAngle, rotationDamping * Time.deltaTime);
+		currentHeight = Mathf.Lerp(currentHeight, wantedHeight, heightDamping * Time.deltaTime);
 		
-		Quaternion currentRotation = Quaternion.Euler(0, wantedRotationY, 0);
+		Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
 		
 		transform.position = target.position;
 		transform.position -= currentRotation * Vector3.forward * distance;
 		
 		tmp_vec.x = transform.position.x;
-		tmp_vec.y = currentRotationY;
+		tmp_vec.y = currentHeight;
 		tmp_vec.z = transform.position.z;
 		transform.position = tmp_vec;
 		

@@ -16,10 +16,10 @@ public class ParkingArea : MonoBehaviour
 	public int distanceAcc;
 	public int angleAcc;
 	public int totalAcc;
-	float a;
-	float b;
-	float aa;
-	float bb;
+	float distanceSlope;
+	float distanceOffset;
+	float angleSlope;
+	float angleOffset;
 	
 	Vector3 carPosition;
 	
@@ -32,10 +32,10 @@ public class ParkingArea : MonoBehaviour
 	{
 		 // Linear maps: distance minPosition gives 100 and maxPosition gives 0; angle minAngle
 		 // gives 0 and maxAngle gives 100. E.g. with the defaults, a distance of 3.25 gives 50.
-		 a = 100 / (minPosition - maxPosition);
-		 b = -a * maxPosition;
-		aa = 100 / (maxAngle - minAngle);
-		bb = -aa * minAngle;
+		distanceSlope = 100 / (minPosition - maxPosition);
+		distanceOffset = -distanceSlope * maxPosition;
+		angleSlope = 100 / (maxAngle - minAngle);
+		angleOffset = -angleSlope * minAngle;
 	}
 	
 	void Start ()
@@ -54,8 +54,8 @@ public class ParkingArea : MonoBehaviour
 		distance = Vector3.Distance (carPosition, areaPosition);
 		angle = Vector3.Angle (car.transform.forward, parkingAreaCenter.forward);
 		
-		distanceAcc = Mathf.Clamp ((int)(a * distance + b), 0, 100);
-		angleAcc = Mathf.Clamp ((int)(aa * angle + bb), 0, 100);
+		distanceAcc = Mathf.Clamp ((int)(distanceSlope * distance + distanceOffset), 0, 100);
+		angleAcc = Mathf.Clamp ((int)(angleSlope * angle + angleOffset), 0, 100);
 		
 		// Angle error is subtracted from distance accuracy, so a bad angle can cancel a good
 		// position.
