@@ -71,13 +71,13 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	}
 	
 	/// <summary>
-	/// stared is true on press and false on release; pressing takes manual control of the camera
+	/// isDown is true on press and false on release; pressing takes manual control of the camera
 	/// from its current angle.
 	/// </summary>
-	public void TurnLeft (bool stared)
+	public void TurnLeft (bool isDown)
 	{
 		carCamera.frontCarCamera = false;
-		if (stared) {
+		if (isDown) {
 			cameraRotation = carCamera.wantedRotationAngle;
 			carCamera.autoRotate = false;
 			turnLeft = true;
@@ -86,10 +86,10 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		}
 	}
 	
-	public void TurnRight (bool stared)
+	public void TurnRight (bool isDown)
 	{
 		carCamera.frontCarCamera = false;
-		if (stared) {
+		if (isDown) {
 			cameraRotation = carCamera.wantedRotationAngle;
 			carCamera.autoRotate = false;
 			turnRight = true;
