@@ -129,11 +129,10 @@ public class BoatControl : MonoBehaviour {
 		rigidbody.AddForce(transform.TransformDirection(localForce)*500.0f);
 		
 		// rudders
-		float t = Vector3.Dot(rigidbody.velocity, transform.forward);
-		currentSpeed = t;
+		currentSpeed = Vector3.Dot(rigidbody.velocity, transform.forward);
 		// Speed is clamped to at least 2.5 so the boat can still turn when slow or reversing; cogY
 		// is negative, so with -60 the sign of steer is kept.
-		rigidbody.AddTorque(transform.up * Mathf.Clamp(t, 2.5f, 100.0f) * rudder * steer * cogY * -60.0f);
+		rigidbody.AddTorque(transform.up * Mathf.Clamp(currentSpeed, 2.5f, 100.0f) * rudder * steer * cogY * -60.0f);
 		
 		audio.volume = 0.3f + Mathf.Abs(motor);
 		// Pitch eases toward throttle slowly, about 0.4 of the gap per second.

@@ -234,10 +234,10 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
             // Won levels plus the next one get their lock overlay (child 2) hidden.
             if (i <= GameManager.Instance.lastWonLevel+1)
             {
-                tr.transform.GetChild(2).gameObject.SetActive(false);
+                tr.GetChild(2).gameObject.SetActive(false);
 
             }
-            lastTransforms.Add(tr.transform.GetChild(1));
+            lastTransforms.Add(tr.GetChild(1));
             i++;
         }
         int j = 1;
@@ -252,12 +252,12 @@ public class GUIButtonsController : SingletonBehaviour<GUIButtonsController> {
                 {
                     if (k > GameManager.Instance.levelScores[j] - 1)
                     {
-                        tr.transform.GetChild(k).GetComponent<UISprite>().enabled = false;
+                        tr.GetChild(k).GetComponent<UISprite>().enabled = false;
                     }
                 }
                 else
                 {
-                    tr.transform.GetChild(k).GetComponent<UISprite>().enabled = false;
+                    tr.GetChild(k).GetComponent<UISprite>().enabled = false;
                 }
             }
             j++;

@@ -48,11 +48,9 @@ public class GameManager : SingletonBehaviour<GameManager>
 		Chartboost.CBBinding.cacheInterstitial ();
 		Chartboost.CBBinding.cacheMoreApps ();
 
-		int time;
 		foreach (float t in PlayerPrefsX.GetFloatArray("LevelTimes")) {	
 			// Saved times are truncated to whole seconds on load.
-			time = (int)t;
-			levelTimes.Add (time);	
+			levelTimes.Add ((int)t);	
 		}
 		
 		if (levelTimes.Count == 0) {

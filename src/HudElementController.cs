@@ -101,14 +101,13 @@ public class HudElementController : MonoBehaviour
 			Bounds bounds = ParentObject.renderer.bounds;
 			float width = bounds.size.x;
 			float height = bounds.size.y;
-			globalBounds = ParentObject.position;
 			if (IsWidthRelative)
 			{
-				globalBounds += ParentObject.transform.right * width * WidthScale;
+				globalBounds += ParentObject.right * width * WidthScale;
 			}
 			if (IsHeightRelative)
 			{
-				globalBounds += ParentObject.transform.up * height * HeightScale;
+				globalBounds += ParentObject.up * height * HeightScale;
 			}
 		}
 		// The offset is rotated and scaled by this element's own transform, not the parent's.

@@ -233,7 +233,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				// At the clamp limit the wheel and steerValue stay at their last values, so
 				// steerValue never reaches exactly ±1 from the wheel.
 				if (Mathf.Abs (angle) < maxAngle) {
-					steeringWheel.transform.localRotation = Quaternion.Euler (0, angle, 0);
+					steeringWheel.localRotation = Quaternion.Euler (0, angle, 0);
 					steerValue = angle / maxAngle;
 				}
 			
@@ -244,9 +244,9 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				// zero below 0.1.
 				if (Mathf.Abs (steerValue) > 0.1f) {
 					steerValue = steerValue - steeringWheelRotationSpeed * Time.deltaTime * Mathf.Sign (steerValue);
-					steeringWheel.transform.localRotation = Quaternion.Euler (0, steerValue * maxAngle, 0);
+					steeringWheel.localRotation = Quaternion.Euler (0, steerValue * maxAngle, 0);
 				} else {
-					steeringWheel.transform.localRotation = Quaternion.Euler (0, 0, 0);		
+					steeringWheel.localRotation = Quaternion.Euler (0, 0, 0);		
 					steerValue = 0;
 				}
 				// Keeps angle in step with the returning wheel, so the next grab starts from where
