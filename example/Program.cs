@@ -196,8 +196,8 @@ static class Program
 			}
 			N ("Lock" + i, level);
 		}
-		C<PlayHavenContent> (N ("PHFreeGames"));
-		C<PlayHavenContent> (N ("PHFreeGamesBanner"));
+		C<PlayHavenContentRequester> (N ("PHFreeGames"));
+		C<PlayHavenContentRequester> (N ("PHFreeGamesBanner"));
 	}
 
 	static void Level ()

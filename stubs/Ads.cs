@@ -14,7 +14,7 @@ namespace Chartboost
 	}
 }
 
-public class PlayHavenContent : MonoBehaviour
+public class PlayHavenContentRequester : MonoBehaviour
 {
 	public void RequestPlayHavenContent () { Debug.Log ("PlayHaven content for " + name + ": no ad service here"); }
 }

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Each test runs the example as a player would, in a fresh folder, and reads what its show command prints.
-public class JobTests
+public class GameTests
 {
 	const string Levels = "click StartMenu; click WheelSteeringMenu; click SelectCar Ride1; ";
 	const string Level1 = Levels + "click SelectLevel Level1; wait 2.5; ";
